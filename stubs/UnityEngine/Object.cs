@@ -20,9 +20,20 @@ namespace UnityEngine
 
     public class Object
     {
-        public string name;
+        string _name;
         public HideFlags hideFlags;
         internal bool destroyed;
+
+        /// <summary>A component's name is its GameObject's.</summary>
+        public string name
+        {
+            get { return this is Component && ((Component)this).gameObject != null ? ((Component)this).gameObject.name : _name; }
+            set
+            {
+                if (this is Component) ((Component)this).gameObject.name = value;
+                else _name = value;
+            }
+        }
 
         public static bool operator ==(Object a, Object b)
         {
