@@ -72,6 +72,17 @@ public class ModelManager : MonoBehaviour
         m_modelRoot.gameObject.SetActive(false);
         BackToTarget();
         m_model.ModelWillRemove();
+        ClearCurrentModel();
+    }
+
+    //场景销毁时不再留下已销毁的当前模型
+    void OnDestroy()
+    {
+        ClearCurrentModel();
+    }
+
+    void ClearCurrentModel()
+    {
         if (ControllerUtil.currentModel == (UIButtonClickInterface)m_model)
         {
             ControllerUtil.currentModel = null;

@@ -1,4 +1,3 @@
-using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -9,51 +8,43 @@ public enum ToastEvent
 
 /// <summary>
 /// A short message on screen: a GameObject named Toast with a Text, gone after the given seconds
-/// of game time, when the callback hears ToastEnd. A new Show ends the one showing.
+/// of game time. A second Show replaces the message and its time; every callback given while it
+/// showed hears ToastEnd when it goes.
 /// </summary>
 public class Toast : MonoBehaviour
 {
     private static Toast m_current;
     private System.Action<ToastEvent> m_callback;
+    private float m_endTime;
 
     public static void Show(string text, float seconds = 2, System.Action<ToastEvent> callback = null)
     {
-        if (m_current != null)
+        if (m_current == null)
         {
-            m_current.End();
+            GameObject go = new GameObject("Toast");
+            GameObject canvas = GameObject.Find("Canvas");
+            if (canvas)
+            {
+                go.transform.parent = canvas.transform;
+            }
+            go.AddComponent<Text>();
+            m_current = go.AddComponent<Toast>();
         }
-
-        GameObject go = new GameObject("Toast");
-        GameObject canvas = GameObject.Find("Canvas");
-        if (canvas)
-        {
-            go.transform.parent = canvas.transform;
-        }
-        go.AddComponent<Text>().text = text;
-        m_current = go.AddComponent<Toast>();
-        m_current.m_callback = callback;
-        m_current.StartCoroutine(m_current.WaitEnd(seconds));
+        m_current.GetComponent<Text>().text = text;
+        m_current.m_endTime = Time.time + seconds;
+        m_current.m_callback += callback;
     }
 
-    IEnumerator WaitEnd(float seconds)
+    void Update()
     {
-        yield return new WaitForSeconds(seconds);
-        End();
-    }
-
-    void End()
-    {
-        if (m_current == this)
+        if (Time.time >= m_endTime)
         {
+            Destroy(gameObject);
             m_current = null;
-        }
-        Destroy(gameObject);
-
-        System.Action<ToastEvent> callback = m_callback;
-        m_callback = null;
-        if (callback != null)
-        {
-            callback(ToastEvent.ToastEnd);
+            if (m_callback != null)
+            {
+                m_callback(ToastEvent.ToastEnd);
+            }
         }
     }
 }

@@ -168,6 +168,9 @@ namespace UnityEngine
                 coroutines.Remove(c);
                 return;
             }
+            // Resumed in the order they yielded, as Unity's delayed calls are.
+            coroutines.Remove(c);
+            coroutines.Add(c);
             c.waitFor = c.routine.Current;
             c.frame = Time.frameCount;
             WaitForSeconds wait = c.waitFor as WaitForSeconds;
@@ -288,6 +291,10 @@ namespace UnityEngine
                 {
                     foreach (Component each in t.gameObject.components)
                     {
+                        if (each.awake)
+                        {
+                            Send(each, "OnDestroy");
+                        }
                         each.destroyed = true;
                     }
                     t.gameObject.destroyed = true;
@@ -300,6 +307,10 @@ namespace UnityEngine
                 if (c.awake && c is Behaviour && ((Behaviour)c).enabled && c.gameObject.activeInHierarchy)
                 {
                     Send(c, "OnDisable");
+                }
+                if (c.awake)
+                {
+                    Send(c, "OnDestroy");
                 }
                 c.gameObject.components.Remove(c);
             }
