@@ -131,20 +131,25 @@ public static class Program
         return null;
     }
 
-    /// <summary>A texture's name, size and mean colour; other objects' names.</summary>
+    /// <summary>An object's name; a texture's size too, and the mean colour of one with no name.</summary>
     static string Name(UnityEngine.Object o)
     {
         Sprite sprite = o as Sprite;
-        Texture2D texture = sprite != null && sprite.name == null ? sprite.texture : o as Texture2D;
+        Texture texture = sprite != null ? sprite.texture : o as Texture;
         if (o == null)
         {
             return "none";
         }
-        if (texture == null || texture.name != null)
+        if (texture == null)
         {
-            return o.name ?? o.GetType().Name;
+            return o.name;
         }
-        Color[] p = texture.GetPixels();
-        return texture.width + "x" + texture.height + " mean " + new Color(p.Average(x => x.r), p.Average(x => x.g), p.Average(x => x.b));
+        string shown = (texture.name ?? texture.GetType().Name) + " " + texture.width + "x" + texture.height;
+        if (texture.name != null || !(texture is Texture2D))
+        {
+            return shown;
+        }
+        Color[] p = ((Texture2D)texture).GetPixels();
+        return shown + " mean " + new Color(p.Average(x => x.r), p.Average(x => x.g), p.Average(x => x.b));
     }
 }

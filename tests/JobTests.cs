@@ -231,6 +231,10 @@ public class JobTests
             Assert.Equal((UIType)i, ControllerUtil.GetARUIController().getCurrentUIType());
             Assert.Equal(i < 2, ControllerUtil.IsARStart);
         }
+        // While the encyclopedia is up, a found page is not scanned.
+        Do("track Volcano found", "wait 0.2");
+        Assert.False(Active("VolcanoModel"));
+        Assert.Equal(new[] { "BaiKeUI" }, panels.Where(Active));
         Do("send ARUIController.OpenDownloadUrl");
         Assert.Contains("OpenURL http://ar.books.example/wiw2/image/index.html", log);
         Do("send ARUIController.BackToHome", "wait 0.1");
