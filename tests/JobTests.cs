@@ -415,10 +415,10 @@ public class JobTests
         StartAR(TargetType.MysteryRobot);
         ColourModel(TargetType.MysteryRobot);
         Transform model = GameObject.Find("MysteryRobotModel").transform;
-        Quaternion turned = model.localRotation;
+        Quaternion turned = model.localRotation * Quaternion.Euler(0, -50, 0);
         Do("touch 100 100", "touch 105 100");
-        Assert.NotEqual(turned, model.localRotation);
-        Assert.Equal((turned * Quaternion.Euler(0, -50, 0)).ToString(), model.localRotation.ToString());
+        Assert.Equal(turned.y, model.localRotation.y, 4);
+        Assert.Equal(turned.w, model.localRotation.w, 4);
 
         Do("touch 100 100 110 100", "touch 50 100 300 100");
         Assert.Equal(0.5f * 1.48f, model.localScale.x, 4);

@@ -341,8 +341,8 @@ namespace UnityEngine
         public static void Touch(params Vector2[] points)
         {
             Input.touches = points.Select((p, i) => i < Input.last.Length
-                ? new Touch { fingerId = i, position = p, deltaPosition = p - Input.last[i].position, phase = TouchPhase.Moved }
-                : new Touch { fingerId = i, position = p, phase = TouchPhase.Began }).ToArray();
+                ? new Touch { position = p, deltaPosition = p - Input.last[i].position, phase = TouchPhase.Moved }
+                : new Touch { position = p, phase = TouchPhase.Began }).ToArray();
             Frame(1f / 30);
         }
 

@@ -237,10 +237,6 @@ namespace UnityEngine
             }
         }
 
-        public int childCount { get { return children.Count; } }
-
-        public Transform GetChild(int index) { return children[index]; }
-
         public Transform Find(string n) { return children.FirstOrDefault(c => c.name == n); }
 
         internal IEnumerable<Transform> Walk() { return new[] { this }.Concat(children.ToArray().SelectMany(c => c.Walk())); }
