@@ -149,7 +149,13 @@ public static class Program
         {
             return shown;
         }
-        Color[] p = ((Texture2D)texture).GetPixels();
-        return shown + " mean " + new Color(p.Average(x => x.r), p.Average(x => x.g), p.Average(x => x.b));
+        return shown + " mean " + Mean((Texture2D)texture);
+    }
+
+    /// <summary>The mean colour of a texture's pixels.</summary>
+    public static Color Mean(Texture2D texture)
+    {
+        Color[] p = texture.GetPixels();
+        return new Color(p.Average(x => x.r), p.Average(x => x.g), p.Average(x => x.b));
     }
 }

@@ -62,12 +62,6 @@ public class JobTests
         Do("feed " + path);
     }
 
-    static Color Mean(Texture2D texture)
-    {
-        Color[] p = texture.GetPixels();
-        return new Color(p.Average(c => c.r), p.Average(c => c.g), p.Average(c => c.b));
-    }
-
     /// <summary>Found on the red half, wholly on screen, so the page is cut and the model shown.</summary>
     void ColourModel(TargetType book = TargetType.Volcano)
     {
@@ -203,7 +197,7 @@ public class JobTests
         Texture2D cut = (Texture2D)Find<MeshRenderer>().material.mainTexture;
         Assert.Equal(256, cut.width);
         Assert.Equal(256, cut.height);
-        Assert.Equal(new Color(1, 0, 0), Mean(cut));
+        Assert.Equal(new Color(1, 0, 0), Program.Mean(cut));
         Assert.Equal("Volcano_intro", Find<AudioSource>("Camera").clip.name);
         Assert.Equal("First", Find<Animator>("VolcanoModel").state);
         Assert.True(Active("ARUI"));
@@ -252,7 +246,7 @@ public class JobTests
         Do("send ARUIController.Photo");
         Sprite photo = Find<Image>("Photo").sprite;
         Assert.Equal(320, photo.texture.width);
-        Assert.Equal(0.5f, Mean(photo.texture).r, 2);
+        Assert.Equal(0.5f, Program.Mean(photo.texture).r, 2);
         Assert.True(Active("PhotoUI"));
 
         string[] before = Directory.GetFiles(Application.persistentDataPath, "*.png");
@@ -262,7 +256,7 @@ public class JobTests
         Assert.Equal(File.ReadAllBytes(saved), File.ReadAllBytes(album));
         Texture2D read = new Texture2D(2, 2);
         read.LoadImage(File.ReadAllBytes(album));
-        Assert.Equal(0.5f, Mean(read).r, 2);
+        Assert.Equal(0.5f, Program.Mean(read).r, 2);
         Assert.Equal("图片已保存到相册", Find<Text>("Toast").text);
         Assert.True(Active("ARUI"));
         File.Delete(saved);
@@ -274,7 +268,7 @@ public class JobTests
         Assert.False(Active("PhotoUI"));
         Do("wait 0.04");
         Assert.True(Active("PhotoUI"));
-        Assert.Equal(0.5f, Mean(Find<Image>("Photo").sprite.texture).r, 2);
+        Assert.Equal(0.5f, Program.Mean(Find<Image>("Photo").sprite.texture).r, 2);
     }
 
     [Fact]

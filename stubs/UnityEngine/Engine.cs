@@ -226,7 +226,7 @@ namespace UnityEngine
         }
 
         /// <summary>Calls a script's method by name, private ones included, as Unity's messages do.</summary>
-        internal static bool Send(Component c, string name, object arg = null)
+        internal static void Send(Component c, string name, object arg = null)
         {
             MethodInfo m;
             if (!methods.TryGetValue((c.GetType(), name), out m))
@@ -240,7 +240,7 @@ namespace UnityEngine
             }
             if (m == null)
             {
-                return false;
+                return;
             }
             ParameterInfo[] ps = m.GetParameters();
             try
@@ -256,7 +256,6 @@ namespace UnityEngine
             {
                 Fail(e.InnerException);
             }
-            return true;
         }
 
         static void Fail(Exception e)

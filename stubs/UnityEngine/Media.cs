@@ -81,9 +81,9 @@ namespace UnityEngine
         {
             StbImageSharp.ImageResult image = StbImageSharp.ImageResult.FromMemory(data, StbImageSharp.ColorComponents.RedGreenBlueAlpha);
             Resize(image.Width, image.Height);
+            byte[] d = image.Data;
             for (int i = 0; i < pixels.Length; i++)
             {
-                byte[] d = image.Data;
                 pixels[(height - 1 - i / width) * width + i % width] = new Color(d[i * 4] / 255f, d[i * 4 + 1] / 255f, d[i * 4 + 2] / 255f, d[i * 4 + 3] / 255f);
             }
             return true;
