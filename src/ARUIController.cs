@@ -362,7 +362,7 @@ public class ARUIController : MonoBehaviour ,ProcessControlInterface{
         }
         // For the front camera, the AR UI is hidden and the screen is read at end of frame, so the
         // photo captures the rendered screen without those controls. The rear camera path reads
-        // the AR render texture directly.
+        // the AR render texture directly, then hands reads back to the screen.
         if (TooleSDKInit.isCmaera_Front())
         {
             ShowOrARControllerUI(false);
@@ -381,6 +381,7 @@ public class ARUIController : MonoBehaviour ,ProcessControlInterface{
 
             //将图片信息读取到Texture2D中
             texture.ReadPixels(new Rect(0f, 0f, Screen.width, Screen.height), 0, 0);
+            RenderTexture.active = null;
 
             //保存Texture2D图片
             texture.Apply();

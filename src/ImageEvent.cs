@@ -124,7 +124,7 @@ public class ImageEvent : MonoBehaviour, ITrackableEventHandler,GetImageInterfac
 		m_camera.CopyFrom (MainControlManager.GetMainControlManager().ARCamera);
 		m_camera.depth = 0;
 		m_camera.cullingMask = 31; //只显示这五层
-		RenderTexture render=new RenderTexture(Screen.width, Screen.height, -50);
+		RenderTexture render=new RenderTexture(Screen.width, Screen.height, 16);
 		m_camera.targetTexture = render;
 		m_camera.Render ();
 
@@ -134,7 +134,7 @@ public class ImageEvent : MonoBehaviour, ITrackableEventHandler,GetImageInterfac
 
 
 		//恢复主摄像机渲染目标到初始状态
-		RenderTexture.active =Camera.main.targetTexture;
+		RenderTexture.active =null;
 
 		DestroyImmediate (m_go, true);
 

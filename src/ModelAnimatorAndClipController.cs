@@ -442,9 +442,10 @@ public class ModelAnimatorAndClipController : MonoBehaviour, UIButtonClickInterf
         source.volume = volume;
         source.Play();
 
-        // The lifetime scales with timeScale, with a floor of 0.01 so a paused game still gets a
-        // positive delay. For example, a 4 s clip at timeScale 0.5 is destroyed after 2 s.
-        Destroy(obj, clip.length * ((Time.timeScale >= 0.01f) ? Time.timeScale : 0.01f));
+        // Only this effect's source goes when its clip ends, so later effects on the shared object
+        // play on. The lifetime scales with timeScale, with a floor of 0.01 so a paused game still
+        // gets a positive delay. For example, a 4 s clip at timeScale 0.5 is destroyed after 2 s.
+        Destroy(source, clip.length * ((Time.timeScale >= 0.01f) ? Time.timeScale : 0.01f));
 
         return source;
     }

@@ -68,9 +68,10 @@ public class MysteryRobotAnimatorAndClipController : ModelAnimatorAndClipControl
         {
             sar = GetComponentInParent<ScaleAndRotate>();
         }
-        sar.ResetScale();
-        // The scale is reset to 1 and then multiplied by MaxScale, so the model enters the screen
-        // at full size, for example 2 with the default values.
+        // The scale from the page (pinch or shrink) is undone back to 1, then multiplied by
+        // MaxScale, so the model enters the screen at full size, for example 2 with the default
+        // values.
+        sar.SetModelScale(1 / sar.GetScale());
         sar.SetModelScale(sar.MaxScale);
 
     }

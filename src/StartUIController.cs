@@ -84,6 +84,15 @@ public class StartUIController : MonoBehaviour {
         }
     }
 
+    /// <summary>
+    /// The video's render texture is made anew each time the start scene plays, so it goes with the
+    /// scene.
+    /// </summary>
+    void OnDestroy()
+    {
+        Destroy(mVideoPlayer.targetTexture);
+    }
+
 
 
 

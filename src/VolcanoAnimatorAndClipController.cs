@@ -64,8 +64,11 @@ public class VolcanoAnimatorAndClipController : ModelAnimatorAndClipController {
         Yanjiang.SetActive(false);
         isPlaying = false;
         isFirst = true;
-        // This assumes PlayAnimation has already run, because mIEnumerator stays null until then.
-        StopCoroutine(mIEnumerator);
+        // mIEnumerator stays null until PlayAnimation has run, and then there is nothing to cancel.
+        if (mIEnumerator != null)
+        {
+            StopCoroutine(mIEnumerator);
+        }
     }
 
     IEnumerator PlayBond()

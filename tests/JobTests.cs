@@ -243,7 +243,9 @@ public class JobTests
     {
         StartAR();
         ColourModel();
+        Assert.Null(RenderTexture.active);
         Do("send ARUIController.Photo");
+        Assert.Null(RenderTexture.active);
         Sprite photo = Find<Image>("Photo").sprite;
         Assert.Equal(320, photo.texture.width);
         Assert.Equal(0.5f, Program.Mean(photo.texture).r, 2);
@@ -352,6 +354,9 @@ public class JobTests
         Assert.Equal(0.5f * 0.3f, robot.localScale.x, 4);
         Assert.Equal("Play", Find<Animator>("Robot").state);
         Assert.Equal("MysteryRobot_play", Find<AudioSource>("Camera").clip.name);
+        // Shrunk on the page, it still enters the screen at MaxScale times its page size (100).
+        Do("track MysteryRobot lost", "wait 0.1");
+        Assert.Equal(200f, robot.localScale.x, 2);
 
         StartAR(TargetType.SpaceTravel);
         ColourModel(TargetType.SpaceTravel);
