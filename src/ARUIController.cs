@@ -178,7 +178,7 @@ public class ARUIController : MonoBehaviour ,ProcessControlInterface{
 	{
 		MainControlManager.GetMainControlManager().reSetAll();
 
-		if(TooleSDKInit.isCmaera_Front())
+		if(TooleSDKInit.isCamera_Front())
 		{
 			TooleSDKInit.ChangeCamera();
 			MirrorFlipCamera(false);
@@ -205,7 +205,7 @@ public class ARUIController : MonoBehaviour ,ProcessControlInterface{
     public void ChangeCamera()
 	{
 		TooleSDKInit.ChangeCamera();
-		MirrorFlipCamera(TooleSDKInit.isCmaera_Front());
+		MirrorFlipCamera(TooleSDKInit.isCamera_Front());
 		
 	}
 
@@ -235,7 +235,7 @@ public class ARUIController : MonoBehaviour ,ProcessControlInterface{
         }
     }
 
-    public  void SetHideBackGroundClicEnAble(bool flag)
+    public  void SetHideBackGroundClickEnable(bool flag)
     {
         HideBackGroundBtn.interactable = flag;
     }
@@ -363,7 +363,7 @@ public class ARUIController : MonoBehaviour ,ProcessControlInterface{
         // For the front camera, the AR UI is hidden and the screen is read at end of frame, so the
         // photo captures the rendered screen without those controls. The rear camera path reads
         // the AR render texture directly, then hands reads back to the screen.
-        if (TooleSDKInit.isCmaera_Front())
+        if (TooleSDKInit.isCamera_Front())
         {
             ShowOrARControllerUI(false);
 

@@ -6,7 +6,7 @@ using UnityEngine;
 public class JiQiRenEffectControler : MonoBehaviour
 {
     //停止并清除灯光特效
-    public void ResetLigthPS()
+    public void ResetLightPS()
     {
         foreach (ParticleSystem ps in GetComponentsInChildren<ParticleSystem>(true))
         {

@@ -96,7 +96,7 @@ public class ModelAnimatorAndClipController : MonoBehaviour, UIButtonClickInterf
 
         // The UI button's enabled state follows this model's flag each time the model is shown, so
         // a previous model's setting does not carry over.
-        ControllerUtil.GetARUIController().SetHideBackGroundClicEnAble(CanHideBackGround);
+        ControllerUtil.GetARUIController().SetHideBackGroundClickEnable(CanHideBackGround);
 
         if (CanHideBackGround)
         {

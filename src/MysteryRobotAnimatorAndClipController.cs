@@ -38,7 +38,7 @@ public class MysteryRobotAnimatorAndClipController : ModelAnimatorAndClipControl
             sar = GetComponentInParent<ScaleAndRotate>();
         }
         //添加销毁灯光特效
-        gameObject.GetComponentInParent<JiQiRenEffectControler>().ResetLigthPS();
+        gameObject.GetComponentInParent<JiQiRenEffectControler>().ResetLightPS();
         sar.ResetScale();
     }
 
@@ -80,7 +80,7 @@ public class MysteryRobotAnimatorAndClipController : ModelAnimatorAndClipControl
     {
         base.ChangeCamera();
         //添加销毁灯光特效
-        gameObject.GetComponentInParent<JiQiRenEffectControler>().ResetLigthPS();
+        gameObject.GetComponentInParent<JiQiRenEffectControler>().ResetLightPS();
     }
     void Update()
     {

@@ -6,7 +6,7 @@ using Vuforia;
 /// </summary>
 public class TooleSDKInit : MonoBehaviour
 {
-    public static bool isCmaera_Front()
+    public static bool isCamera_Front()
     {
         return CameraDevice.Instance.GetCameraDirection() == CameraDevice.CameraDirection.CAMERA_FRONT;
     }
@@ -16,7 +16,7 @@ public class TooleSDKInit : MonoBehaviour
     /// </summary>
     public static void ChangeCamera()
     {
-        CameraDevice.CameraDirection direction = isCmaera_Front() ? CameraDevice.CameraDirection.CAMERA_BACK : CameraDevice.CameraDirection.CAMERA_FRONT;
+        CameraDevice.CameraDirection direction = isCamera_Front() ? CameraDevice.CameraDirection.CAMERA_BACK : CameraDevice.CameraDirection.CAMERA_FRONT;
         CameraDevice.Instance.Stop();
         CameraDevice.Instance.Deinit();
         CameraDevice.Instance.Init(direction);

@@ -297,15 +297,15 @@ public class JobTests
         ParticleSystem light = Find<ParticleSystem>("Light");
         light.Play();
         Do("send ARUIController.ChangeCamera");
-        Assert.True(TooleSDKInit.isCmaera_Front());
+        Assert.True(TooleSDKInit.isCamera_Front());
         Assert.Equal(-1, ControllerUtil.ARCameraImage.rectTransform.localScale.x);
         Assert.False(light.isPlaying);
         Do("send ARUIController.ChangeCamera");
-        Assert.False(TooleSDKInit.isCmaera_Front());
+        Assert.False(TooleSDKInit.isCamera_Front());
         Assert.Equal(1, ControllerUtil.ARCameraImage.rectTransform.localScale.x);
 
         Do("send ARUIController.ChangeCamera", "send ARUIController.Refresh");
-        Assert.False(TooleSDKInit.isCmaera_Front());
+        Assert.False(TooleSDKInit.isCamera_Front());
         Assert.Equal(1, ControllerUtil.ARCameraImage.rectTransform.localScale.x);
         Assert.False(Active("MysteryRobotModel"));
         Assert.Null(ControllerUtil.currentModel);
