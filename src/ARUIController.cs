@@ -24,7 +24,7 @@ public class ARUIController : MonoBehaviour ,ProcessControlInterface{
 	public Image photoing;
     Camera cam;
     Texture2D texture;//在Unity里新建的Texture2D
-    int index = 0;
+    int shareIndex = 0;
 
     public ShareSDK ssdk;
 
@@ -44,7 +44,7 @@ public class ARUIController : MonoBehaviour ,ProcessControlInterface{
 
 	public TooleSDKInit toolesdk;
 
-	string str = string.Empty;
+	string sharePath = string.Empty;
 	/// <summary>
 	/// Opens on the help screen with the AR controls hidden and the first scan tip showing.
 	/// tipsSprites needs at least three entries, because index 2 is used when scanning goes off
@@ -60,7 +60,7 @@ public class ARUIController : MonoBehaviour ,ProcessControlInterface{
 		ControllerUtil.IsARStart = true;
 
 		// SharePhoto overwrites this path with a numbered file name before any share happens.
-		str = "/sdcard/SharePhoto.png";
+		sharePath = "/sdcard/SharePhoto.png";
 
 	}
 
@@ -432,29 +432,29 @@ public class ARUIController : MonoBehaviour ,ProcessControlInterface{
     }
 
     /// <summary>
-    /// index makes each share file unique within a session, for example SharePhoto0.png, then
-    /// SharePhoto1.png. str also holds this path so the result handler can delete it.
+    /// shareIndex makes each share file unique within a session, for example SharePhoto0.png, then
+    /// SharePhoto1.png. sharePath also holds this path so the result handler can delete it.
     /// </summary>
     public void SharePhoto()
     {
 		Debug.Log("分享图片！---保存图片");
         byte[] bytes = texture.EncodeToPNG();
-        str = "/sdcard/SharePhoto" + index + ".png";
-        index++;
+        sharePath = "/sdcard/SharePhoto" + shareIndex + ".png";
+        shareIndex++;
 
-        System.IO.File.WriteAllBytes(str, bytes);
-		StartCoroutine(ShowShareSDK(str));
+        System.IO.File.WriteAllBytes(sharePath, bytes);
+		StartCoroutine(ShowShareSDK(sharePath));
     }
     
 	/// <summary>
 	/// Opens the ShareSDK platform list half a second after the file write.
 	/// </summary>
-	IEnumerator  ShowShareSDK(string str)
+	IEnumerator  ShowShareSDK(string path)
 	{
 		yield return new WaitForSeconds(0.5f);
 		Debug.Log("分享图片！---打开分享界面");
 		ShareContent content = new ShareContent();
-        content.SetImagePath(str);
+        content.SetImagePath(path);
         content.SetSite("What is What");
         content.SetSiteUrl("http://ar.books.example/wiw2/image/index.html");
         content.SetShareType( (int)ContentType.Image);
@@ -466,7 +466,7 @@ public class ARUIController : MonoBehaviour ,ProcessControlInterface{
     /// </summary>
     void ShareResultHandler(int reqID, ResponseState state, PlatformType type, Hashtable result)
 	{
-		System.IO.File.Delete(str);
+		System.IO.File.Delete(sharePath);
 	}
 
     public void ResetUI()

@@ -73,20 +73,20 @@ public class ImageCutManager : MonoBehaviour
         }
 
         m_Targettext =new  Texture2D(512 / scale, 512 / scale, TextureFormat.RGB24, true);
-        Vector2 m_targetSzie= GetComponent<MainManager>().getImageTargetSize();
+        Vector2 m_targetSize= GetComponent<MainManager>().getImageTargetSize();
       
         // Corners are in target-local units, with the longer side spanning -0.5 to 0.5. For a
         // 200x100 target, z runs from -0.25 to 0.25.
         Vector3 loc1, loc2;
-        if (m_targetSzie.x > m_targetSzie.y)
+        if (m_targetSize.x > m_targetSize.y)
         {
-            loc1 = new Vector3(-0.5f, 0, -m_targetSzie.y / 2 / m_targetSzie.x);   //左下角
-            loc2 = new Vector3(0.5f, 0, m_targetSzie.y / 2 / m_targetSzie.x);     //右上角
+            loc1 = new Vector3(-0.5f, 0, -m_targetSize.y / 2 / m_targetSize.x);   //左下角
+            loc2 = new Vector3(0.5f, 0, m_targetSize.y / 2 / m_targetSize.x);     //右上角
         }
         else
         {
-            loc1 = new Vector3(-m_targetSzie.x / 2 / m_targetSzie.y, 0, -0.5f);   //左下角
-            loc2 = new Vector3(m_targetSzie.x / 2 / m_targetSzie.y, 0, 0.5f);     //右上角
+            loc1 = new Vector3(-m_targetSize.x / 2 / m_targetSize.y, 0, -0.5f);   //左下角
+            loc2 = new Vector3(m_targetSize.x / 2 / m_targetSize.y, 0, 0.5f);     //右上角
         }
 
         m_Targettext.SetPixels(getPointsColor(loc1, loc2, 512/scale, 512/scale));
@@ -109,24 +109,24 @@ public class ImageCutManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Samples a grid of wight times height points between two local corners. The rows are filled
+    /// Samples a grid of width times height points between two local corners. The rows are filled
     /// from the bottom up, matching the row order SetPixels expects.
     /// </summary>
-    public Color[] getPointsColor(Vector3 m_point,Vector3 m_point1,int wight,int height)
+    public Color[] getPointsColor(Vector3 m_point,Vector3 m_point1,int width,int height)
     {
         //先申请一段内存，保存指定长度图片的像素的像素
-        Color[] color1 = new Color[(int)(wight * height)];
+        Color[] colors = new Color[(int)(width * height)];
         int index = 0;
 
         float m_width = m_point1.x-m_point.x;
         float m_height = m_point1.z-m_point.z;
 
-        float stepx = m_width / wight;
+        float stepx = m_width / width;
         float stepy= m_height / height;
 
         for (int i = 0; i < height; i++)
         {
-            for (int j = 0; j < wight; j++)
+            for (int j = 0; j < width; j++)
             {
                 Vector3 m_posz = new Vector3(j * stepx, 0, i * stepy);
                 Vector3 m_pos = m_point + m_posz;
@@ -135,12 +135,12 @@ public class ImageCutManager : MonoBehaviour
                 // projected to screen pixels.
                 Vector3 m_realPos = gameObject.transform.localToWorldMatrix.MultiplyPoint3x4(m_pos);
 
-                color1[index] = getPointColor(m_realPos);
+                colors[index] = getPointColor(m_realPos);
 
                 index++;
             }
         }
-        return color1;
+        return colors;
     }
 
    

@@ -120,10 +120,10 @@ public class LoadingOnePefabs : MonoBehaviour {
 	/// </summary>
 	public void ConfigTrackable()
 	{		 
-		IEnumerable<TrackableBehaviour> m_mTrackableBehaviours = TrackerManager.Instance.GetStateManager().GetTrackableBehaviours();
-		foreach(var mTrackableBehaviour in m_mTrackableBehaviours)
+		IEnumerable<TrackableBehaviour> trackableBehaviours = TrackerManager.Instance.GetStateManager().GetTrackableBehaviours();
+		foreach(var trackableBehaviour in trackableBehaviours)
 		{
-			TrackerManager.Instance.GetStateManager().DestroyTrackableBehavioursForTrackable(mTrackableBehaviour.Trackable,true);
+			TrackerManager.Instance.GetStateManager().DestroyTrackableBehavioursForTrackable(trackableBehaviour.Trackable,true);
 		}
 		StartCoroutine(LoadPrefabs());
 	}

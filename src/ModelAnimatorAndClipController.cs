@@ -150,7 +150,7 @@ public class ModelAnimatorAndClipController : MonoBehaviour, UIButtonClickInterf
 
     }
 
-    private IEnumerator isPlayClips(int index)
+    private IEnumerator PlayClipsNextFrame(int index)
     {
         // Yielding the array only waits one frame before the narration starts.
         yield return AnimatorIntroduceClip;

@@ -10,7 +10,7 @@ public class MysteryRobotAnimatorAndClipController : ModelAnimatorAndClipControl
 
     public float scaleFactor = 0.8f;
 
-    float scan = 1;
+    float trackedScale = 1;
 
     // Use this for initialization
     public override void InitModelAndAnimation()
@@ -54,7 +54,7 @@ public class MysteryRobotAnimatorAndClipController : ModelAnimatorAndClipControl
 
             // This records the current logical scale, which Update then shrinks by scaleFactor
             // every frame.
-            scan = sar.GetScale();
+            trackedScale = sar.GetScale();
         }
 
         base.PlayAnimation();
@@ -93,10 +93,10 @@ public class MysteryRobotAnimatorAndClipController : ModelAnimatorAndClipControl
             // Every frame multiplies the size by scaleFactor until the tracked value drops to
             // MinScale or below. With 1, 0.8 and a minimum of 0.3, that takes six frames, and
             // SetModelScale clamps the last step.
-            if (scan > sar.MinScale)
+            if (trackedScale > sar.MinScale)
             {
                 sar.SetModelScale(scaleFactor);
-                scan = scan * scaleFactor;
+                trackedScale = trackedScale * scaleFactor;
             }
         }
     }

@@ -99,17 +99,17 @@ public class ScaleAndRotate : MonoBehaviour {
     public void SetModelScale(float scaleFactor)
     {
         //限制最大和最小缩小
-        float scanPer = scaleFactor * m_scale;
+        float newScale = scaleFactor * m_scale;
         // The factor is rescaled so that m_scale lands exactly on the limit. For example, with
         // m_scale 0.4 and factor 0.5, 0.2 falls below 0.3, so the factor becomes 0.75 and m_scale
         // ends at 0.3.
-        if (scanPer <= MinScale)
+        if (newScale <= MinScale)
         {
-            scaleFactor = MinScale * scaleFactor / scanPer;
+            scaleFactor = MinScale * scaleFactor / newScale;
         }
-        else if (scanPer >= MaxScale)
+        else if (newScale >= MaxScale)
         {
-            scaleFactor = MaxScale  * scaleFactor / scanPer;
+            scaleFactor = MaxScale  * scaleFactor / newScale;
         }
         // m_scale is relative to the size at the last ResetScale, not the absolute localScale.
         m_scale = m_scale * scaleFactor;

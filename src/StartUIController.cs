@@ -34,9 +34,9 @@ public class StartUIController : MonoBehaviour {
     /// </summary>
     void ChooseVideo()
     {
-        float width_heigth = ((float)Screen.width / (float)Screen.height);
+        float width_height = ((float)Screen.width / (float)Screen.height);
 
-        if(width_heigth>=1.6f)
+        if(width_height>=1.6f)
         {
            
             videoclips = Phonevideoclips;

@@ -15,12 +15,12 @@ public class VolcanoAnimatorAndClipController : ModelAnimatorAndClipController {
 
     private bool isFirst = true;
 
-    private IEnumerator mIEnumerator;
+    private IEnumerator mEruption;
     public override void InitModelAndAnimation()
     {
         base.InitModelAndAnimation();
-        PlayOrStopFirstPS(FirstPS, true);
-        PlayOrStopFirstPS(SecondPS, false);
+        PlayOrStopPS(FirstPS, true);
+        PlayOrStopPS(SecondPS, false);
         Yanjiang.SetActive(false);
         isFirst = true;
     }
@@ -28,8 +28,8 @@ public class VolcanoAnimatorAndClipController : ModelAnimatorAndClipController {
     public override void PlayStandClip()
     {
         base.PlayStandClip();
-        PlayOrStopFirstPS(FirstPS, true);
-        PlayOrStopFirstPS(SecondPS, false);
+        PlayOrStopPS(FirstPS, true);
+        PlayOrStopPS(SecondPS, false);
         Yanjiang.SetActive(false);
     }
     public override void PlayAnimation()
@@ -41,8 +41,8 @@ public class VolcanoAnimatorAndClipController : ModelAnimatorAndClipController {
             isPlaying = true;
             if (!isFirst)
             {
-                PlayOrStopFirstPS(FirstPS, true);
-                PlayOrStopFirstPS(SecondPS, false);
+                PlayOrStopPS(FirstPS, true);
+                PlayOrStopPS(SecondPS, false);
                 Yanjiang.SetActive(false);
             }
             PlayClips(1);
@@ -50,8 +50,8 @@ public class VolcanoAnimatorAndClipController : ModelAnimatorAndClipController {
 
 
             // The enumerator is stored so that StopPlayAnimation can cancel the pending eruption.
-            mIEnumerator = PlayBond();
-            StartCoroutine(mIEnumerator);
+            mEruption = PlayEruption();
+            StartCoroutine(mEruption);
             
         }
     }
@@ -59,19 +59,19 @@ public class VolcanoAnimatorAndClipController : ModelAnimatorAndClipController {
     public override void StopPlayAnimation()
     {
         base.StopPlayAnimation();
-        PlayOrStopFirstPS(FirstPS, true);
-        PlayOrStopFirstPS(SecondPS, false);
+        PlayOrStopPS(FirstPS, true);
+        PlayOrStopPS(SecondPS, false);
         Yanjiang.SetActive(false);
         isPlaying = false;
         isFirst = true;
-        // mIEnumerator stays null until PlayAnimation has run, and then there is nothing to cancel.
-        if (mIEnumerator != null)
+        // mEruption stays null until PlayAnimation has run, and then there is nothing to cancel.
+        if (mEruption != null)
         {
-            StopCoroutine(mIEnumerator);
+            StopCoroutine(mEruption);
         }
     }
 
-    IEnumerator PlayBond()
+    IEnumerator PlayEruption()
     {
         // The 11.5 s delay separates the narration lead-in from the eruption.
         yield return new WaitForSeconds(11.5f);
@@ -80,14 +80,14 @@ public class VolcanoAnimatorAndClipController : ModelAnimatorAndClipController {
             anim = GetComponent<Animator>();
         }
         anim.SetBool("play", true);
-        PlayOrStopFirstPS(FirstPS, false);
-        PlayOrStopFirstPS(SecondPS, true);
+        PlayOrStopPS(FirstPS, false);
+        PlayOrStopPS(SecondPS, true);
         isFirst = false;
         Yanjiang.SetActive(true);
         PlayAudioEffect(audioclip);
     }
 
-    void PlayOrStopFirstPS(ParticleSystem[] PSArr, bool flag)
+    void PlayOrStopPS(ParticleSystem[] PSArr, bool flag)
     {
         foreach (var ps in PSArr)
         {
