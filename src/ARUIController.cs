@@ -387,7 +387,7 @@ public class ARUIController : MonoBehaviour ,ProcessControlInterface{
             texture.Apply();
 
             //在界面上显示出来
-            photoing.sprite = Sprite.Create(texture, new Rect(0, 0, Screen.width, Screen.height), new Vector2(0.5f, 0.5f)); ;
+            photoing.sprite = Sprite.Create(texture, new Rect(0, 0, Screen.width, Screen.height), new Vector2(0.5f, 0.5f));
 
             ShowOrARPhotoUI(true);
         }
@@ -406,7 +406,7 @@ public class ARUIController : MonoBehaviour ,ProcessControlInterface{
         texture.Apply();
 
         //在界面上显示出来
-        photoing.sprite = Sprite.Create(texture, new Rect(0, 0, Screen.width, Screen.height), new Vector2(0.5f, 0.5f)); ;
+        photoing.sprite = Sprite.Create(texture, new Rect(0, 0, Screen.width, Screen.height), new Vector2(0.5f, 0.5f));
         ShowOrARPhotoUI(true);
     }
 

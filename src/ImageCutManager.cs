@@ -100,12 +100,7 @@ public class ImageCutManager : MonoBehaviour
     {
         Vector3 pos = m_eyeCamera.WorldToScreenPoint(m_point);
 
-        int main_x = (int)pos.x ;
-        int main_y = (int)pos.y ;
-
-        Color color = m_text.GetPixel((int)pos.x, (int)pos.y);
-
-        return color;
+        return m_text.GetPixel((int)pos.x, (int)pos.y);
     }
 
     /// <summary>
@@ -115,7 +110,7 @@ public class ImageCutManager : MonoBehaviour
     public Color[] getPointsColor(Vector3 m_point,Vector3 m_point1,int width,int height)
     {
         //先申请一段内存，保存指定长度图片的像素的像素
-        Color[] colors = new Color[(int)(width * height)];
+        Color[] colors = new Color[width * height];
         int index = 0;
 
         float m_width = m_point1.x-m_point.x;

@@ -117,7 +117,7 @@ public class ImageEvent : MonoBehaviour, ITrackableEventHandler,GetImageInterfac
 		GameObject m_go = new GameObject("__cam");
 
 		Camera m_camera =m_go.AddComponent<Camera>();
-		m_go.transform.parent =base.transform.parent;
+		m_go.transform.parent =transform.parent;
 
 
 		m_camera.hideFlags =  HideFlags.HideAndDontSave;

@@ -35,7 +35,7 @@ public class LoadingOnePefabs : MonoBehaviour {
     IEnumerator LoadUI()
     {
         yield return new WaitForEndOfFrame();
-        GameObject m_ARCamera = (GameObject)Instantiate(Resources.Load("ARCamera")) as GameObject;
+        GameObject m_ARCamera = (GameObject)Instantiate(Resources.Load("ARCamera"));
         m_ARCamera.name = "ARCamera";
         RenderTexture rt = new RenderTexture(Screen.width, Screen.height,0);
         rt.depth = 16;
@@ -44,7 +44,7 @@ public class LoadingOnePefabs : MonoBehaviour {
         SetLoadingPercentage(50);
 
         yield return new WaitForEndOfFrame();
-        GameObject canvas = (GameObject)Instantiate(Resources.Load("Canvas")) as GameObject;
+        GameObject canvas = (GameObject)Instantiate(Resources.Load("Canvas"));
         canvas.name="Canvas";
         SetLoadingPercentage(70);
         ControllerUtil.mARUIController = canvas.GetComponentInChildren<ARUIController>();

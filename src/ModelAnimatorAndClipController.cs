@@ -48,7 +48,7 @@ public class ModelAnimatorAndClipController : MonoBehaviour, UIButtonClickInterf
         // Width over height decides the picture set: 1.6 or wider uses the 9x16 sprites, anything
         // narrower uses the 3x4 ones. A 1920x1080 landscape screen gives about 1.78, while
         // 2048x1536 gives about 1.33.
-        float Baikewidthxheight = (float)Screen.width / (float)Screen.height;
+        float Baikewidthxheight = (float)Screen.width / Screen.height;
         if (Baikewidthxheight >= 1.6)
         {//phone
             BaikeImage = BaikeImage9x16;
@@ -232,7 +232,7 @@ public class ModelAnimatorAndClipController : MonoBehaviour, UIButtonClickInterf
 
         string path = Application.streamingAssetsPath;
 
-        float Baikewidthxheight = (float)Screen.width / (float)Screen.height;
+        float Baikewidthxheight = (float)Screen.width / Screen.height;
 
         if (Baikewidthxheight >= 1.6)
         {//phone
@@ -320,7 +320,7 @@ public class ModelAnimatorAndClipController : MonoBehaviour, UIButtonClickInterf
     {
         string path = Application.streamingAssetsPath + "/BaikeImage/" + targetName + "/";
 
-        float Baikewidthxheight = (float)Screen.width / (float)Screen.height;
+        float Baikewidthxheight = (float)Screen.width / Screen.height;
 
         if (Baikewidthxheight < 1.6)
         {//ipad
@@ -357,8 +357,7 @@ public class ModelAnimatorAndClipController : MonoBehaviour, UIButtonClickInterf
             // decoded image.
             Texture2D texture = new Texture2D(2,2);
             texture.LoadImage(bytes);
-            Sprite Renderspriite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0));
-            BaikeImage[k] = Renderspriite;
+            BaikeImage[k] = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0));
             texture = null;
         }
     }

@@ -34,7 +34,7 @@ public class StartUIController : MonoBehaviour {
     /// </summary>
     void ChooseVideo()
     {
-        float width_height = ((float)Screen.width / (float)Screen.height);
+        float width_height = (float)Screen.width / Screen.height;
 
         if(width_height>=1.6f)
         {

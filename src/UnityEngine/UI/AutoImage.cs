@@ -13,7 +13,7 @@ namespace UnityEngine.UI
         void Start()
         {
 
-            widthxheight = ((float)Screen.width / (float)Screen.height);
+            widthxheight = (float)Screen.width / Screen.height;
 
             AutoImageChange(widthxheight);
         }
