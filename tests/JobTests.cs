@@ -11,8 +11,8 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// One test a job of JOBS.md, each driving the start program's commands from a fresh start, then
-/// the rules those jobs rest on.
+/// One test for each thing the app does, each driving the start program's commands from a fresh
+/// start, then the rules it rests on.
 /// </summary>
 public class JobTests
 {
@@ -70,14 +70,14 @@ public class JobTests
     }
 
     [Fact]
-    public void Job01_SplashLeavesForTheStartScreen()
+    public void SplashLeavesForTheStartScreen()
     {
         Start();
         Assert.Equal("StartUIScene", SceneManager.GetActiveScene().name);
     }
 
     [Fact]
-    public void Job02_IntroVideoThenButtons()
+    public void IntroVideoThenButtons()
     {
         Start(screen: "screen 320 240");
         Assert.Equal("ipad_intro", Find<VideoPlayer>().clip.name);
@@ -98,7 +98,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job03_StartScreenPanels()
+    public void StartScreenPanels()
     {
         Start();
         Do("wait 4", "send StartUIController.ShowBookInfoUI");
@@ -118,7 +118,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job04_DoubleEscapeQuits()
+    public void DoubleEscapeQuits()
     {
         Start();
         Do("key Escape");
@@ -143,7 +143,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job05_LoadingClimbsTo30BeforeTheARScene()
+    public void LoadingClimbsTo30BeforeTheARScene()
     {
         Start();
         Do("send StartUIController.ShowChooseBookUI", "wait 0.04");
@@ -164,7 +164,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job06_ARSceneSetUpForEveryBook()
+    public void ARSceneSetUpForEveryBook()
     {
         foreach (TargetType book in System.Enum.GetValues(typeof(TargetType)))
         {
@@ -181,7 +181,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job07_ScanningCutsThePageAndColoursTheModel()
+    public void ScanningCutsThePageAndColoursTheModel()
     {
         StartAR();
         FeedRedBlue();
@@ -213,7 +213,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job08_ARScreenPanels()
+    public void ARScreenPanels()
     {
         StartAR();
         string[] panels = { "HelpUI", "ARUI", "PhotoUI", "BaiKeUI" };
@@ -239,7 +239,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job09_PhotoTakenAndSaved()
+    public void PhotoTakenAndSaved()
     {
         StartAR();
         ColourModel();
@@ -274,7 +274,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job10_SharePhoto()
+    public void SharePhoto()
     {
         StartAR();
         ColourModel();
@@ -290,7 +290,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job11_CameraSwitchAndRefresh()
+    public void CameraSwitchAndRefresh()
     {
         StartAR(TargetType.MysteryRobot);
         ColourModel(TargetType.MysteryRobot);
@@ -317,7 +317,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job12_VolcanoPlaysAndErupts()
+    public void VolcanoPlaysAndErupts()
     {
         StartAR();
         ColourModel();
@@ -345,7 +345,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job12_OtherModelsPlay()
+    public void OtherModelsPlay()
     {
         StartAR(TargetType.MysteryRobot);
         ColourModel(TargetType.MysteryRobot);
@@ -378,7 +378,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job13_EncyclopediaPages()
+    public void EncyclopediaPages()
     {
         StartAR();
         ColourModel();
@@ -409,7 +409,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job14_TouchRotatesAndPinchScales()
+    public void TouchRotatesAndPinchScales()
     {
         StartAR(TargetType.MysteryRobot);
         ColourModel(TargetType.MysteryRobot);
@@ -430,7 +430,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job15_AutoImageFollowsTheScreenShape()
+    public void AutoImageFollowsTheScreenShape()
     {
         Start();
         Assert.Equal("background_16x9", Find<Image>("Background").sprite.name);
