@@ -478,7 +478,7 @@ public class ARUIController : MonoBehaviour ,ProcessControlInterface{
         Debug.Log("界面重置");
     }
 
-    public void StarScanning()
+    public void StartScanning()
     {
     }
 

@@ -6,7 +6,7 @@ using UnityEngine;
 public interface ProcessControlInterface
 {
     void ResetUI();
-    void StarScanning();
+    void StartScanning();
     void AllImageIn(bool isAllIn);
     void EndScanning();
     void OutScanning();

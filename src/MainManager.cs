@@ -124,7 +124,7 @@ public class MainManager : MonoBehaviour
         }
         else
         {
-            m_processControl.StarScanning();
+            m_processControl.StartScanning();
         }
     }
 
