@@ -64,7 +64,7 @@ public class VolcanoAnimatorAndClipController : ModelAnimatorAndClipController {
         Yanjiang.SetActive(false);
         isPlaying = false;
         isFirst = true;
-        // mEruption stays null until PlayAnimation has run, and then there is nothing to cancel.
+        // mEruption stays null until PlayAnimation has run; before that there is nothing to cancel.
         if (mEruption != null)
         {
             StopCoroutine(mEruption);
